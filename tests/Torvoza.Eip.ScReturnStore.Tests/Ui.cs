@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using Regent;
+using Torvoza.Controls;
+using Torvoza.Eip;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ScReturnStoreTests
+{
+    /// <summary>
+    /// Opens the form as Host does, over a copy of the seed database, and plays the user: keys, clicks, message box answers.
+    /// </summary>
+    public static class Ui
+    {
+        public static readonly List<string> Messages = new List<string>();
+        private static readonly Queue<string> Answers = new Queue<string>();
+        private static System.Windows.Forms.Timer timer;
+
+        public static FormScReturnStore Open(params string[] args)
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Torvoza.xml"), file);
+            RegentServer.DataFile = file;
+            Messages.Clear();
+            Answers.Clear();
+            if (timer == null)
+            {
+                timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += (s, e) => AnswerDialogs();
+                timer.Start();
+            }
+            FormScReturnStore form = Host.Program.CreateForm(args);
+            form.Show();
+            Pump(() => Get<SelectControl>(form, "bteSupply_No").DataSource != null);
+            return form;
+        }
+
+        /// <summary>Answers the open message box with the queued button text, else its first button; other dialogs by the given action.</summary>
+        public static Action<Form> OnDialog;
+
+        private static void AnswerDialogs()
+        {
+            foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+            {
+                XtraMessageBoxForm box = dialog as XtraMessageBoxForm;
+                if (box == null)
+                {
+                    Action<Form> action = OnDialog;
+                    OnDialog = null;
+                    if (action != null)
+                    {
+                        action(dialog);
+                    }
+                    continue;
+                }
+                Messages.Add(box.Controls.OfType<Label>().First().Text);
+                string answer = Answers.Count > 0 ? Answers.Dequeue() : null;
+                box.Controls.OfType<SimpleButton>().First(b => answer == null || b.Text == answer).PerformClick();
+            }
+        }
+
+        public static void Pump(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.True(done());
+        }
+
+        public static T Get<T>(object target, string name)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null)
+                {
+                    return (T)field.GetValue(target);
+                }
+            }
+            throw new MissingFieldException(name);
+        }
+
+        public static void Click(FormScReturnStore form, ToolbarItems item, params string[] answers)
+        {
+            foreach (string answer in answers)
+            {
+                Answers.Enqueue(answer);
+            }
+            Get<ToolbarManager>(form, "_BarManager").GetBarItem(item).PerformClick();
+            Application.DoEvents();
+        }
+
+        public static void Key(Control control, Keys key)
+        {
+            control.Focus();
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(key) });
+            Application.DoEvents();
+        }
+
+        public static void Type(Control control, string text)
+        {
+            control.Text = text;
+            Key(control, Keys.Enter);
+        }
+
+        public static void Scan(FormScReturnStore form, string barcode)
+        {
+            Type(Get<TextEdit>(Get<GoodsIntegrateInputer>(form, "goodsIntegrateInputer1").barcodeScan1, "_TxtBarcode"), barcode);
+        }
+
+        /// <summary>Types a value into a grid cell as a user does: edit the cell, type, leave it.</summary>
+        public static void TypeCell(DataGridView grid, string field, string text)
+        {
+            grid.Focus();
+            grid.CurrentCell = grid.CurrentRow.Cells.Cast<DataGridViewCell>().First(c => c.OwningColumn.DataPropertyName == field);
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+            Application.DoEvents();
+        }
+
+        public static DataTable Table(string name, string filter = "")
+        {
+            return new RegentServer().Select(name, filter);
+        }
+
+        /// <summary>New bill for the supplier with the scanned labels, saved; returns its number.</summary>
+        public static string NewBill(FormScReturnStore form, string supplier, params string[] labels)
+        {
+            Click(form, ToolbarItems.New);
+            Type(Get<SelectControl>(form, "bteSupply_No"), supplier);
+            foreach (string label in labels)
+            {
+                Scan(form, label);
+            }
+            Click(form, ToolbarItems.Save);
+            return Get<TextEdit>(form, "txtReturnID").Text;
+        }
+    }
+}

@@ -3,29 +3,26 @@ using System.Windows.Forms;
 using Torvoza.Common;
 using Torvoza.Eip;
 
-namespace Host
-{
-    /// <summary>
-    /// ERP 外壳中打开维修返仓单的部分：Host.exe [用户] [单号]
-    /// </summary>
-    public static class Program
-    {
-        public static FormScReturnStore CreateForm(string[] args)
-        {
-            GlobalObject.UserID = args.Length > 0 ? args[0] : "admin";
-            FormScReturnStore form = new FormScReturnStore();
-            if (args.Length > 1)
-            {
-                form.BillID = args[1];
-            }
-            return form;
-        }
+namespace Host;
 
-        [STAThread]
-        public static void Main(string[] args)
+// ERP 外壳中打开维修返仓单的部分：Host.exe [用户] [单号]
+public static class Program
+{
+    public static FormScReturnStore CreateForm(string[] args)
+    {
+        GlobalObject.UserID = args.Length > 0 ? args[0] : "admin";
+        FormScReturnStore form = new FormScReturnStore();
+        if (args.Length > 1)
         {
-            Application.EnableVisualStyles();
-            Application.Run(CreateForm(args));
+            form.BillID = args[1];
         }
+        return form;
+    }
+
+    [STAThread]
+    public static void Main(string[] args)
+    {
+        Application.EnableVisualStyles();
+        Application.Run(CreateForm(args));
     }
 }

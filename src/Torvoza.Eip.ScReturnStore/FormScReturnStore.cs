@@ -1242,7 +1242,7 @@ namespace Torvoza.Eip
             LanguageManager.GridViewSetCaption(this.gvGoodsDetail, "", captionDictionary, true);
             foreach (GridColumn column in this.gvGoodsDetail.Columns)
             {
-                if (column.FieldName == "Explain" || column.FieldName == "UnitPrice")
+                if (column.FieldName == "Goods_No" || column.FieldName == "Explain" || column.FieldName == "UnitPrice")
                 {
                     column.OptionsColumn.AllowEdit = true;
                 }

@@ -41,7 +41,16 @@ namespace DevExpress.XtraGrid
                 }
                 this.Source.DataSource = (this.dataSource = value) is DataTable table ? new DataView(table) : value;
                 this.BindingContext ??= new();
+                this.AutoGenerateColumns = false;
                 base.DataSource = null;
+                this.Columns.Clear();
+                foreach (DataColumn c in (value as DataTable ?? (value as DataView)?.Table)?.Columns.Cast<DataColumn>() ?? [])
+                {
+                    DataGridViewColumn column = c.DataType == typeof(bool) ? new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
+                    column.DataPropertyName = column.Name = column.HeaderText = c.ColumnName;
+                    column.ValueType = c.DataType;
+                    this.Columns.Add(column);
+                }
                 base.DataSource = value == null ? null : this.Source;
                 this.DataSourceChanged?.Invoke(this, EventArgs.Empty);
             }

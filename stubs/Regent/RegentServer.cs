@@ -3,77 +3,76 @@ using System;
 using System.Data;
 using System.IO;
 
-namespace Regent
+namespace Regent;
+
+public class RegentServer
 {
-    public class RegentServer
+    private static readonly object Sync = new object();
+    private static DataSet data;
+    private static string loaded;
+
+    public static string DataFile { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Torvoza.xml");
+
+    public DateTime GetServerDateTime()
     {
-        private static readonly object Sync = new object();
-        private static DataSet data;
-        private static string loaded;
+        return DateTime.Now;
+    }
 
-        public static string DataFile { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Torvoza.xml");
-
-        public DateTime GetServerDateTime()
+    public DataTable Select(string table, string filter)
+    {
+        lock (Sync)
         {
-            return DateTime.Now;
-        }
-
-        public DataTable Select(string table, string filter)
-        {
-            lock (Sync)
+            DataTable source = Load().Tables[table];
+            DataTable copy = source.Clone();
+            foreach (DataRow row in source.Select(filter))
             {
-                DataTable source = Load().Tables[table];
-                DataTable copy = source.Clone();
-                foreach (DataRow row in source.Select(filter))
-                {
-                    copy.ImportRow(row);
-                }
-                return copy;
+                copy.ImportRow(row);
             }
+            return copy;
         }
+    }
 
-        public void Replace(string table, string filter, DataTable rows)
+    public void Replace(string table, string filter, DataTable rows)
+    {
+        lock (Sync)
         {
-            lock (Sync)
+            DataTable target = Load().Tables[table];
+            foreach (DataRow row in target.Select(string.IsNullOrEmpty(filter) ? "1=0" : filter))
             {
-                DataTable target = Load().Tables[table];
-                foreach (DataRow row in target.Select(string.IsNullOrEmpty(filter) ? "1=0" : filter))
+                target.Rows.Remove(row);
+            }
+            foreach (DataColumn column in rows.Columns)
+            {
+                if (column.Expression == "" && !target.Columns.Contains(column.ColumnName))
                 {
-                    target.Rows.Remove(row);
+                    target.Columns.Add(column.ColumnName, column.DataType);
                 }
-                foreach (DataColumn column in rows.Columns)
+            }
+            foreach (DataRow row in rows.Select())
+            {
+                DataRow added = target.NewRow();
+                foreach (DataColumn column in target.Columns)
                 {
-                    if (column.Expression == "" && !target.Columns.Contains(column.ColumnName))
+                    if (rows.Columns.Contains(column.ColumnName))
                     {
-                        target.Columns.Add(column.ColumnName, column.DataType);
+                        added[column] = row[column.ColumnName];
                     }
                 }
-                foreach (DataRow row in rows.Select())
-                {
-                    DataRow added = target.NewRow();
-                    foreach (DataColumn column in target.Columns)
-                    {
-                        if (rows.Columns.Contains(column.ColumnName))
-                        {
-                            added[column] = row[column.ColumnName];
-                        }
-                    }
-                    target.Rows.Add(added);
-                }
-                target.AcceptChanges();
-                data.WriteXml(DataFile, XmlWriteMode.WriteSchema);
+                target.Rows.Add(added);
             }
+            target.AcceptChanges();
+            data.WriteXml(DataFile, XmlWriteMode.WriteSchema);
         }
+    }
 
-        private static DataSet Load()
+    private static DataSet Load()
+    {
+        if (data == null || loaded != DataFile)
         {
-            if (data == null || loaded != DataFile)
-            {
-                data = new DataSet();
-                data.ReadXml(DataFile, XmlReadMode.ReadSchema);
-                loaded = DataFile;
-            }
-            return data;
+            data = new DataSet();
+            data.ReadXml(DataFile, XmlReadMode.ReadSchema);
+            loaded = DataFile;
         }
+        return data;
     }
 }

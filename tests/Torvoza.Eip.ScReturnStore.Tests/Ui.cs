@@ -14,139 +14,157 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace ScReturnStoreTests
+namespace ScReturnStoreTests;
+
+// Opens the form as Host does, over a copy of the seed database, and plays the user: keys, clicks, message box answers.
+public static class Ui
 {
-    /// <summary>
-    /// Opens the form as Host does, over a copy of the seed database, and plays the user: keys, clicks, message box answers.
-    /// </summary>
-    public static class Ui
+    public static readonly List<string> Messages = new List<string>();
+    private static readonly Queue<string> Answers = new Queue<string>();
+    private static System.Windows.Forms.Timer timer;
+
+    public static FormScReturnStore Open(params string[] args)
     {
-        public static readonly List<string> Messages = new List<string>();
-        private static readonly Queue<string> Answers = new Queue<string>();
-        private static System.Windows.Forms.Timer timer;
+        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Torvoza.xml"), file);
+        RegentServer.DataFile = file;
+        return Start(args);
+    }
 
-        public static FormScReturnStore Open(params string[] args)
+    public static FormScReturnStore Start(params string[] args)
+    {
+        Messages.Clear();
+        Answers.Clear();
+        if (timer == null)
         {
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Torvoza.xml"), file);
-            RegentServer.DataFile = file;
-            Messages.Clear();
-            Answers.Clear();
-            if (timer == null)
-            {
-                timer = new System.Windows.Forms.Timer { Interval = 50 };
-                timer.Tick += (s, e) => AnswerDialogs();
-                timer.Start();
-            }
-            FormScReturnStore form = Host.Program.CreateForm(args);
-            form.Show();
-            Pump(() => Get<SelectControl>(form, "bteSupply_No").DataSource != null);
-            return form;
+            timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) => AnswerDialogs();
+            timer.Start();
         }
+        FormScReturnStore form = Host.Program.CreateForm(args);
+        form.Show();
+        Pump(() => Get<SelectControl>(form, "bteSupply_No").DataSource != null);
+        return form;
+    }
 
-        /// <summary>Answers the open message box with the queued button text, else its first button; other dialogs by the given action.</summary>
-        public static Action<Form> OnDialog;
+    // Answers the open message box with the queued button text, else its first button; other dialogs by the given action.
+    public static Action<Form> OnDialog;
 
-        private static void AnswerDialogs()
+    private static void AnswerDialogs()
+    {
+        foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
         {
-            foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+            XtraMessageBoxForm box = dialog as XtraMessageBoxForm;
+            if (box == null)
             {
-                XtraMessageBoxForm box = dialog as XtraMessageBoxForm;
-                if (box == null)
+                Action<Form> action = OnDialog;
+                OnDialog = null;
+                if (action != null)
                 {
-                    Action<Form> action = OnDialog;
-                    OnDialog = null;
-                    if (action != null)
-                    {
-                        action(dialog);
-                    }
-                    continue;
+                    action(dialog);
                 }
-                Messages.Add(box.Controls.OfType<Label>().First().Text);
-                string answer = Answers.Count > 0 ? Answers.Dequeue() : null;
-                box.Controls.OfType<SimpleButton>().First(b => answer == null || b.Text == answer).PerformClick();
+                continue;
             }
+            Messages.Add(box.Controls.OfType<Label>().First().Text);
+            string answer = Answers.Count > 0 ? Answers.Dequeue() : null;
+            box.Controls.OfType<SimpleButton>().First(b => answer == null || b.Text == answer).PerformClick();
         }
+    }
 
-        public static void Pump(Func<bool> done)
+    public static void Pump(Func<bool> done)
+    {
+        DateTime end = DateTime.Now.AddSeconds(10);
+        while (!done() && DateTime.Now < end)
         {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Assert.True(done());
-        }
-
-        public static T Get<T>(object target, string name)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (field != null)
-                {
-                    return (T)field.GetValue(target);
-                }
-            }
-            throw new MissingFieldException(name);
-        }
-
-        public static void Click(FormScReturnStore form, ToolbarItems item, params string[] answers)
-        {
-            foreach (string answer in answers)
-            {
-                Answers.Enqueue(answer);
-            }
-            Get<ToolbarManager>(form, "_BarManager").GetBarItem(item).PerformClick();
             Application.DoEvents();
+            Thread.Sleep(10);
         }
+        Assert.True(done());
+    }
 
-        public static void Key(Control control, Keys key)
+    public static T Get<T>(object target, string name)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
         {
-            control.Focus();
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(key) });
-            Application.DoEvents();
-        }
-
-        public static void Type(Control control, string text)
-        {
-            control.Text = text;
-            Key(control, Keys.Enter);
-        }
-
-        public static void Scan(FormScReturnStore form, string barcode)
-        {
-            Type(Get<TextEdit>(Get<GoodsIntegrateInputer>(form, "goodsIntegrateInputer1").barcodeScan1, "_TxtBarcode"), barcode);
-        }
-
-        /// <summary>Types a value into a grid cell as a user does: edit the cell, type, leave it.</summary>
-        public static void TypeCell(DataGridView grid, string field, string text)
-        {
-            grid.Focus();
-            grid.CurrentCell = grid.CurrentRow.Cells.Cast<DataGridViewCell>().First(c => c.OwningColumn.DataPropertyName == field);
-            grid.BeginEdit(true);
-            grid.EditingControl.Text = text;
-            grid.EndEdit();
-            Application.DoEvents();
-        }
-
-        public static DataTable Table(string name, string filter = "")
-        {
-            return new RegentServer().Select(name, filter);
-        }
-
-        /// <summary>New bill for the supplier with the scanned labels, saved; returns its number.</summary>
-        public static string NewBill(FormScReturnStore form, string supplier, params string[] labels)
-        {
-            Click(form, ToolbarItems.New);
-            Type(Get<SelectControl>(form, "bteSupply_No"), supplier);
-            foreach (string label in labels)
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            if (field != null)
             {
-                Scan(form, label);
+                return (T)field.GetValue(target);
             }
-            Click(form, ToolbarItems.Save);
-            return Get<TextEdit>(form, "txtReturnID").Text;
         }
+        throw new MissingFieldException(name);
+    }
+
+    // Answers the next file dialog with the path.
+    public static void FileDialog(string path)
+    {
+        OnDialog = f =>
+        {
+            f.Controls.OfType<ComboBox>().First().Text = path;
+            f.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+        };
+    }
+
+    public static void Click(FormScReturnStore form, ToolbarItems item, params string[] answers)
+    {
+        foreach (string answer in answers)
+        {
+            Answers.Enqueue(answer);
+        }
+        Get<ToolbarManager>(form, "_BarManager").GetBarItem(item).PerformClick();
+        Application.DoEvents();
+    }
+
+    public static void Key(Control control, Keys key)
+    {
+        control.Focus();
+        Call(control, typeof(Control), "OnKeyDown", new KeyEventArgs(key));
+    }
+
+    // Raises a control's event through its protected On... method, as the control does on user input.
+    public static void Call(object target, Type type, string method, EventArgs e)
+    {
+        type.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { e });
+        Application.DoEvents();
+    }
+
+    public static void Type(Control control, string text)
+    {
+        control.Text = text;
+        Key(control, Keys.Enter);
+    }
+
+    public static void Scan(FormScReturnStore form, string barcode)
+    {
+        Type(Get<TextEdit>(Get<GoodsIntegrateInputer>(form, "goodsIntegrateInputer1").barcodeScan1, "_TxtBarcode"), barcode);
+    }
+
+    // Types a value into a grid cell as a user does: edit the cell, type, leave it.
+    public static void TypeCell(DataGridView grid, string field, string text)
+    {
+        grid.Focus();
+        grid.CurrentCell = grid.CurrentRow.Cells.Cast<DataGridViewCell>().First(c => c.OwningColumn.DataPropertyName == field);
+        grid.BeginEdit(true);
+        grid.EditingControl.Text = text;
+        grid.EndEdit();
+        Application.DoEvents();
+    }
+
+    public static DataTable Table(string name, string filter = "")
+    {
+        return new RegentServer().Select(name, filter);
+    }
+
+    // New bill for the supplier with the scanned labels, saved; returns its number.
+    public static string NewBill(FormScReturnStore form, string supplier, params string[] labels)
+    {
+        Click(form, ToolbarItems.New);
+        Type(Get<SelectControl>(form, "bteSupply_No"), supplier);
+        foreach (string label in labels)
+        {
+            Scan(form, label);
+        }
+        Click(form, ToolbarItems.Save);
+        return Get<TextEdit>(form, "txtReturnID").Text;
     }
 }

@@ -1,12 +1,11 @@
 using Regent;
 
-namespace Torvoza.Fgs.Agent
+namespace Torvoza.Fgs.Agent;
+
+public static class Generic
 {
-    public static class Generic
+    public static bool IsPosted(string table, string idField, string id)
     {
-        public static bool IsPosted(string table, string idField, string id)
-        {
-            return new RegentServer().Select(table, idField + " = '" + id.Replace("'", "''") + "' AND Posted = true").Rows.Count > 0;
-        }
+        return new RegentServer().Select(table, idField + " = '" + id.Replace("'", "''") + "' AND Posted = true").Rows.Count > 0;
     }
 }

@@ -1,13 +1,12 @@
 using System.Data;
 using Regent;
 
-namespace Torvoza.Fgs.Agent
+namespace Torvoza.Fgs.Agent;
+
+public static class Plan
 {
-    public static class Plan
+    public static DataTable SelectPlanByGoodsNo(string goodsNo)
     {
-        public static DataTable SelectPlanByGoodsNo(string goodsNo)
-        {
-            return new RegentServer().Select("Plan", "Goods_No = '" + goodsNo.Replace("'", "''") + "'");
-        }
+        return new RegentServer().Select("Plan", "Goods_No = '" + goodsNo.Replace("'", "''") + "'");
     }
 }

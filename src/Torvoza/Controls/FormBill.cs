@@ -5,170 +5,164 @@ using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
 
-namespace Torvoza.Controls
+namespace Torvoza.Controls;
+
+public class FormBill : XtraForm
 {
-    public class FormBill : XtraForm
+    public enum EditStatus
     {
-        public enum EditStatus
-        {
-            Normal,
-            Edit,
-            New
-        }
-
-        public EditStatus CurrentEditStatus { get; set; }
+        Normal,
+        Edit,
+        New
     }
 
-    public class FormBillNormalEx : FormBill
+    public EditStatus CurrentEditStatus { get; set; }
+}
+
+public class FormBillNormalEx : FormBill
+{
+    protected Bar barNavigation = new Bar();
+    protected Bar barStatus = new Bar();
+    protected ImageList imageList1 = new ImageList();
+    protected XtraTabControl xtraTabControl1 = new XtraTabControl();
+    protected XtraTabPage xtraTabPage1 = new XtraTabPage();
+    protected XtraTabPage xtraTabPage2 = new XtraTabPage();
+    protected PopupMenu popupMenu1 = new PopupMenu();
+    protected PopupMenu popupMenuContext = new PopupMenu();
+
+    public FormBillNormalEx()
     {
-        protected Bar barNavigation = new Bar();
-        protected Bar barStatus = new Bar();
-        protected ImageList imageList1 = new ImageList();
-        protected XtraTabControl xtraTabControl1 = new XtraTabControl();
-        protected XtraTabPage xtraTabPage1 = new XtraTabPage();
-        protected XtraTabPage xtraTabPage2 = new XtraTabPage();
-        protected PopupMenu popupMenu1 = new PopupMenu();
-        protected PopupMenu popupMenuContext = new PopupMenu();
+        this.barNavigation.BarName = "Navigation";
+        this.barNavigation.DockStyle = BarDockStyle.Top;
+        this.barStatus.BarName = "Status";
+        this.barStatus.DockStyle = BarDockStyle.Bottom;
+        this.xtraTabPage1.Text = "列表";
+        this.xtraTabPage2.Text = "单据";
+        this.xtraTabControl1.Dock = DockStyle.Fill;
+        this.xtraTabControl1.TabPages.AddRange(new XtraTabPage[] { this.xtraTabPage1, this.xtraTabPage2 });
+        this.Controls.Add(this.xtraTabControl1);
+        this.Controls.Add(this.barNavigation);
+        this.Controls.Add(this.barStatus);
+    }
 
-        public FormBillNormalEx()
+    public DataTable DataSource { get; set; }
+
+    public bool ShowContextMenu { get; set; } = true;
+
+    public virtual string FindReportDll
+    {
+        get { return ""; }
+    }
+
+    public virtual string FindReportModuleID
+    {
+        get { return ""; }
+    }
+}
+
+public enum ToolbarItems
+{
+    New,
+    Modify,
+    Delete,
+    Save,
+    Cancel,
+    Find,
+    Post,
+    Print,
+    Barcode,
+    Export,
+    Charge
+}
+
+public class ToolbarManager
+{
+    private const string Captions = "新增,修改,删除,保存,取消,查找,审核,打印,条码,导出,记账";
+
+    private readonly Dictionary<ToolbarItems, BarItem> _Items = new Dictionary<ToolbarItems, BarItem>();
+    private readonly HashSet<ToolbarItems> _Denied = new HashSet<ToolbarItems>();
+    private readonly Bar _Bar;
+    private readonly ImageList _ImageList;
+
+    public ToolbarManager(Bar bar, ImageList imageList, Bar statusBar)
+    {
+        this._Bar = bar;
+        this._ImageList = imageList;
+        this.StatusBar = statusBar;
+        bar.Images = imageList;
+    }
+
+    public Bar StatusBar { get; private set; }
+
+    public void InitToolbarNormal()
+    {
+        foreach (ToolbarItems item in new[] { ToolbarItems.New, ToolbarItems.Modify, ToolbarItems.Delete, ToolbarItems.Save, ToolbarItems.Cancel, ToolbarItems.Find, ToolbarItems.Post, ToolbarItems.Print, ToolbarItems.Barcode, ToolbarItems.Export })
         {
-            this.barNavigation.BarName = "Navigation";
-            this.barNavigation.DockStyle = BarDockStyle.Top;
-            this.barStatus.BarName = "Status";
-            this.barStatus.DockStyle = BarDockStyle.Bottom;
-            this.xtraTabPage1.Text = "列表";
-            this.xtraTabPage2.Text = "单据";
-            this.xtraTabControl1.Dock = DockStyle.Fill;
-            this.xtraTabControl1.TabPages.AddRange(new XtraTabPage[] { this.xtraTabPage1, this.xtraTabPage2 });
-            this.Controls.Add(this.xtraTabControl1);
-            this.Controls.Add(this.barNavigation);
-            this.Controls.Add(this.barStatus);
+            this._Bar.AddItem(this.CreateItem(item));
         }
+        PopupMenu export = (PopupMenu)((BarButtonItem)this._Items[ToolbarItems.Export]).DropDownControl;
+        export.AddItem(new BarButtonItem { Caption = "横向导出" });
+        export.AddItem(new BarButtonItem { Caption = "竖向导出" });
+    }
 
-        public DataTable DataSource { get; set; }
-
-        public bool ShowContextMenu { get; set; } = true;
-
-        public virtual string FindReportDll
+    private BarItem CreateItem(ToolbarItems item)
+    {
+        BarButtonItem barItem = new BarButtonItem { Caption = Captions.Split(',')[(int)item], Name = item.ToString(), ImageIndex = this._ImageList.Images.IndexOfKey(item.ToString()) };
+        if (item == ToolbarItems.Print || item == ToolbarItems.Export)
         {
-            get { return ""; }
+            barItem.DropDownControl = new PopupMenu();
+            barItem.ButtonStyle = BarButtonStyle.DropDown;
         }
+        this._Items[item] = barItem;
+        return barItem;
+    }
 
-        public virtual string FindReportModuleID
+    public void InsertToolBarItem(ToolbarItems before, ToolbarItems item)
+    {
+        BarItem beforeItem = this._Items[before];
+        foreach (BarItemLink link in this._Bar.ItemLinks)
         {
-            get { return ""; }
+            if (link.Item == beforeItem)
+            {
+                this._Bar.InsertItem(link, this.CreateItem(item));
+                return;
+            }
         }
     }
 
-    public enum ToolbarItems
+    public BarItem GetBarItem(ToolbarItems item)
     {
-        New,
-        Modify,
-        Delete,
-        Save,
-        Cancel,
-        Find,
-        Post,
-        Print,
-        Barcode,
-        Export,
-        Charge
+        return this._Items[item];
     }
 
-    public class ToolbarManager
+    public void SetBarItemStatus(FormBill.EditStatus status)
     {
-        private static readonly Dictionary<ToolbarItems, string> Captions = new Dictionary<ToolbarItems, string>
+        bool normal = status == FormBill.EditStatus.Normal;
+        foreach (KeyValuePair<ToolbarItems, BarItem> pair in this._Items)
         {
-            { ToolbarItems.New, "新增" }, { ToolbarItems.Modify, "修改" }, { ToolbarItems.Delete, "删除" }, { ToolbarItems.Save, "保存" },
-            { ToolbarItems.Cancel, "取消" }, { ToolbarItems.Find, "查找" }, { ToolbarItems.Post, "审核" }, { ToolbarItems.Print, "打印" },
-            { ToolbarItems.Barcode, "条码" }, { ToolbarItems.Export, "导出" }, { ToolbarItems.Charge, "记账" }
-        };
-
-        private readonly Dictionary<ToolbarItems, BarItem> _Items = new Dictionary<ToolbarItems, BarItem>();
-        private readonly HashSet<ToolbarItems> _Denied = new HashSet<ToolbarItems>();
-        private readonly Bar _Bar;
-        private readonly ImageList _ImageList;
-
-        public ToolbarManager(Bar bar, ImageList imageList, Bar statusBar)
-        {
-            this._Bar = bar;
-            this._ImageList = imageList;
-            this.StatusBar = statusBar;
-            bar.Images = imageList;
+            bool editItem = pair.Key == ToolbarItems.Save || pair.Key == ToolbarItems.Cancel || pair.Key == ToolbarItems.Barcode;
+            pair.Value.Enabled = editItem != normal && !this._Denied.Contains(pair.Key);
         }
+    }
 
-        public Bar StatusBar { get; private set; }
-
-        public void InitToolbarNormal()
+    public void SetBarItemStatusChargeModify()
+    {
+        foreach (KeyValuePair<ToolbarItems, BarItem> pair in this._Items)
         {
-            foreach (ToolbarItems item in new[] { ToolbarItems.New, ToolbarItems.Modify, ToolbarItems.Delete, ToolbarItems.Save, ToolbarItems.Cancel, ToolbarItems.Find, ToolbarItems.Post, ToolbarItems.Print, ToolbarItems.Barcode, ToolbarItems.Export })
-            {
-                this._Bar.AddItem(this.CreateItem(item));
-            }
-            PopupMenu export = (PopupMenu)((BarButtonItem)this._Items[ToolbarItems.Export]).DropDownControl;
-            export.AddItem(new BarButtonItem { Caption = "横向导出" });
-            export.AddItem(new BarButtonItem { Caption = "竖向导出" });
+            pair.Value.Enabled = pair.Key == ToolbarItems.Save || pair.Key == ToolbarItems.Cancel;
         }
+    }
 
-        private BarItem CreateItem(ToolbarItems item)
+    public void SetBarItemAccessRight(ToolbarItems item, bool hasRight)
+    {
+        if (hasRight)
         {
-            BarButtonItem barItem = new BarButtonItem { Caption = Captions[item], Name = item.ToString(), ImageIndex = this._ImageList.Images.IndexOfKey(item.ToString()) };
-            if (item == ToolbarItems.Print || item == ToolbarItems.Export)
-            {
-                barItem.DropDownControl = new PopupMenu();
-                barItem.ButtonStyle = BarButtonStyle.DropDown;
-            }
-            this._Items[item] = barItem;
-            return barItem;
+            this._Denied.Remove(item);
         }
-
-        public void InsertToolBarItem(ToolbarItems before, ToolbarItems item)
+        else
         {
-            BarItem beforeItem = this._Items[before];
-            foreach (BarItemLink link in this._Bar.ItemLinks)
-            {
-                if (link.Item == beforeItem)
-                {
-                    this._Bar.InsertItem(link, this.CreateItem(item));
-                    return;
-                }
-            }
-        }
-
-        public BarItem GetBarItem(ToolbarItems item)
-        {
-            return this._Items[item];
-        }
-
-        public void SetBarItemStatus(FormBill.EditStatus status)
-        {
-            bool normal = status == FormBill.EditStatus.Normal;
-            foreach (KeyValuePair<ToolbarItems, BarItem> pair in this._Items)
-            {
-                bool editItem = pair.Key == ToolbarItems.Save || pair.Key == ToolbarItems.Cancel || pair.Key == ToolbarItems.Barcode;
-                pair.Value.Enabled = editItem != normal && !this._Denied.Contains(pair.Key);
-            }
-        }
-
-        public void SetBarItemStatusChargeModify()
-        {
-            foreach (KeyValuePair<ToolbarItems, BarItem> pair in this._Items)
-            {
-                pair.Value.Enabled = pair.Key == ToolbarItems.Save || pair.Key == ToolbarItems.Cancel;
-            }
-        }
-
-        public void SetBarItemAccessRight(ToolbarItems item, bool hasRight)
-        {
-            if (hasRight)
-            {
-                this._Denied.Remove(item);
-            }
-            else
-            {
-                this._Denied.Add(item);
-                this._Items[item].Enabled = false;
-            }
+            this._Denied.Add(item);
+            this._Items[item].Enabled = false;
         }
     }
 }

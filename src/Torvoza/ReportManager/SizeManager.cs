@@ -2,18 +2,17 @@ using System.Data;
 using System.IO;
 using DevExpress.XtraReports.UI;
 
-namespace ReportManager
+namespace ReportManager;
+
+public static class SizeManager
 {
-    public static class SizeManager
+    public static void Preview(string path, DataSet ds)
     {
-        public static void Preview(string path, DataSet ds)
+        using (XtraReport report = new XtraReport())
         {
-            using (XtraReport report = new XtraReport())
-            {
-                report.LoadLayout(path.Replace('\\', Path.DirectorySeparatorChar));
-                report.DataSource = ds;
-                report.ShowPreviewDialog();
-            }
+            report.LoadLayout(path.Replace('\\', Path.DirectorySeparatorChar));
+            report.DataSource = ds;
+            report.ShowPreviewDialog();
         }
     }
 }

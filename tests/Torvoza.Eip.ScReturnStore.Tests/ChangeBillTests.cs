@@ -133,12 +133,12 @@ public class ChangeBillTests
         {
             NewBill(form, "S001", "L0001", "L0002");
             string seen = null;
-            OnDialog = f =>
+            Dialogs.Enqueue(f =>
             {
                 DevGridView view = ((SizeDetailForm)f).View;
                 seen = view.OptionsBehavior.Editable + " " + view.Columns["S2"].Caption + " " + view.RowCount;
                 f.Close();
-            };
+            });
             DevGridView goods = Get<DevGridView>(form, "gvGoodsDetail");
             goods.FocusedColumn = goods.Columns["Quantity"];
             Call(goods.GridControl, typeof(DataGridView), "OnCellDoubleClick", new DataGridViewCellEventArgs(0, 0));
@@ -187,11 +187,11 @@ public class ChangeBillTests
         {
             NewBill(form, "S001", "L0001");
             Form shown = null;
-            OnDialog = f =>
+            Dialogs.Enqueue(f =>
             {
                 shown = f;
                 f.Close();
-            };
+            });
             Call(Get<LinkLabel>(form, "linkLabel1"), typeof(LinkLabel), "OnLinkClicked", new LinkLabelLinkClickedEventArgs(null));
             Assert.Equal("供应商资料", shown.Text);
         }

@@ -35,6 +35,7 @@ public static class Ui
     {
         Messages.Clear();
         Answers.Clear();
+        Dialogs.Clear();
         if (timer == null)
         {
             timer = new System.Windows.Forms.Timer { Interval = 50 };
@@ -48,21 +49,17 @@ public static class Ui
     }
 
     // Answers the open message box with the queued button text, else its first button; other dialogs by the given action.
-    public static Action<Form> OnDialog;
+    public static readonly Queue<Action<Form>> Dialogs = new Queue<Action<Form>>();
+    private static readonly HashSet<Form> Handled = new HashSet<Form>();
 
     private static void AnswerDialogs()
     {
-        foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+        foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && Handled.Add(f)).ToList())
         {
             XtraMessageBoxForm box = dialog as XtraMessageBoxForm;
             if (box == null)
             {
-                Action<Form> action = OnDialog;
-                OnDialog = null;
-                if (action != null)
-                {
-                    action(dialog);
-                }
+                (Dialogs.Count > 0 ? Dialogs.Dequeue() : f => f.Close())(dialog);
                 continue;
             }
             Messages.Add(box.Controls.OfType<Label>().First().Text);
@@ -98,11 +95,11 @@ public static class Ui
     // Answers the next file dialog with the path.
     public static void FileDialog(string path)
     {
-        OnDialog = f =>
+        Dialogs.Enqueue(f =>
         {
-            f.Controls.OfType<ComboBox>().First().Text = path;
+            f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
             f.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
-        };
+        });
     }
 
     public static void Click(FormScReturnStore form, ToolbarItems item, params string[] answers)
@@ -111,7 +108,14 @@ public static class Ui
         {
             Answers.Enqueue(answer);
         }
-        Get<ToolbarManager>(form, "_BarManager").GetBarItem(item).PerformClick();
+        Press(Get<ToolbarManager>(form, "_BarManager").GetBarItem(item));
+    }
+
+    // Clicks a tool bar or menu item; a user can click only an enabled one.
+    public static void Press(DevExpress.XtraBars.BarItem item)
+    {
+        Assert.True(item.Enabled, item.Caption);
+        item.PerformClick();
         Application.DoEvents();
     }
 

@@ -9,7 +9,7 @@ public static class PrintManager
 {
     public static void ShowBillPrintManageForm(string moduleID, DataSet ds)
     {
-        string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrintSchema", "ReportSchema");
+        string folder = Path.Combine(Application.StartupPath, "PrintSchema", "ReportSchema");
         using (Form form = new Form { Text = "打印管理", Width = 560, Height = 420, StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, ShowInTaskbar = false })
         {
             ListBox layouts = new ListBox { Dock = DockStyle.Left, Width = 220 };

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraTab;
-using Torvoza.Common;
 using Torvoza.Controls;
 using Torvoza.Eip;
 using Torvoza.Report.Core;
@@ -18,20 +16,8 @@ using static ScReturnStoreTests.Ui;
 
 namespace ScReturnStoreTests;
 
-public class PostPrintExportTests : IDisposable
+public class PostPrintExportTests : FormTest
 {
-    private readonly FormScReturnStore form;
-
-    public PostPrintExportTests()
-    {
-        this.form = Open();
-    }
-
-    public void Dispose()
-    {
-        this.form.Dispose();
-    }
-
     private BarItem Item(ToolbarItems item)
     {
         return Get<ToolbarManager>(this.form, "_BarManager").GetBarItem(item);
@@ -122,6 +108,8 @@ public class PostPrintExportTests : IDisposable
             ToolbarManager bar = Get<ToolbarManager>(clerk, "_BarManager");
             Assert.False(bar.GetBarItem(ToolbarItems.Post).Enabled || bar.GetBarItem(ToolbarItems.Charge).Enabled);
             Assert.True(this.Item(ToolbarItems.Post).Enabled && this.Item(ToolbarItems.Charge).Enabled);
+            Click(clerk, ToolbarItems.New);
+            Assert.False(Get<DevGridView>(clerk, "gvGoodsDetail").Columns["DpPrice"].Visible);
             DataSet ds = Torvoza.Fgs.Agent.ScReturnStore.GetPrintDataByID("");
             ds.Tables[1].Rows.Add("1", "SR1", "G001", "男装衬衫", "A", 199m, 80m, 1);
             BusinessCommon.HidePriceFieldsValueByRightWhenPrint(ds, new Dictionary<string, List<string>>());

@@ -172,3 +172,14 @@ public static class Ui
         return Get<TextEdit>(form, "txtReturnID").Text;
     }
 }
+
+// Each test gets the form opened as Host opens it, over a fresh copy of the seed.
+public abstract class FormTest : IDisposable
+{
+    protected readonly FormScReturnStore form = Ui.Open();
+
+    public void Dispose()
+    {
+        this.form.Dispose();
+    }
+}

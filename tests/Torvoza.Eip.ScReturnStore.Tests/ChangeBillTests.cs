@@ -138,11 +138,15 @@ public class ChangeBillTests : FormTest
     }
 
     [Fact]
-    public void SavedGridLayoutIsRestored()
+    public void ContextMenuSavesLayoutAndShowsPicture()
     {
         NewBill(this.form, "S001", "L0001");
+        DevExpress.XtraBars.PopupMenu menu = Get<DevExpress.XtraBars.PopupMenu>(this.form, "popupMenuContext");
+        Press(menu.ItemLinks[1].Item);
+        Assert.Equal("G001", Application.OpenForms.Cast<Form>().Single(f => f.Text == "货品图片" && f.Visible).Controls[1].Text);
+        Press(menu.ItemLinks[1].Item);
         Get<DevGridView>(this.form, "gvGoodsDetail").Columns["Item"].Visible = false;
-        Press(Get<DevExpress.XtraBars.PopupMenu>(this.form, "popupMenuContext").ItemLinks[0].Item);
+        Press(menu.ItemLinks[0].Item);
         Assert.Equal(3, Table("GridPropertis").Rows.Count);
         Assert.Contains("Item\tFalse", Table("GridPropertis", "GridName = 'gvGoodsDetail'").Rows[0]["Layout"].ToString());
         using (FormScReturnStore second = Start())

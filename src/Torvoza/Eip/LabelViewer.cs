@@ -26,7 +26,7 @@ public class LabelViewer : XtraUserControl
         this.gridView1.OptionsBehavior.Editable = false;
         this._Grid.MainView = this.gridView1;
         this.Controls.Add(this._Grid);
-        this.VisibleChanged += (s, e) => this.EnsureData();
+        this.VisibleChanged += (s, e) => { if (this.Visible) this.LoadData(); };
     }
 
     public event EventHandler<CommonCustomerEventArgs> GetGoodsLabelData;
@@ -64,9 +64,9 @@ public class LabelViewer : XtraUserControl
         this.DataSource = null;
     }
 
-    private void EnsureData()
+    private void LoadData()
     {
-        if (this.Visible && !this.IsInit)
+        if (!this.IsInit)
         {
             this.GetGoodsLabelData?.Invoke(this, new CommonCustomerEventArgs());
         }
@@ -80,14 +80,12 @@ public class LabelViewer : XtraUserControl
     // 扫描的标签并入（数量为负时移出）
     public void MergeDataSource(DataTable labels)
     {
-        if (!this.IsInit)
-        {
-            this.GetGoodsLabelData?.Invoke(this, new CommonCustomerEventArgs());
-        }
+        this.LoadData();
         if (!this.IsInit)
         {
             this.DataSource = labels.Clone();
         }
+        this.DataSource.Merge(labels.Clone(), false, MissingSchemaAction.Add);
         foreach (DataRow label in labels.Rows)
         {
             DataRow row = this.FindLabel(ConvertService.ConvertToString(label["Barcode"]));
@@ -100,7 +98,6 @@ public class LabelViewer : XtraUserControl
             }
             else if (row == null)
             {
-                this.DataSource.Merge(labels.Clone(), false, MissingSchemaAction.Add);
                 this.DataSource.ImportRow(label);
             }
         }

@@ -8,19 +8,16 @@ using DevExpress.XtraEditors.Controls;
 namespace DevExpress.Utils
 {
     public enum EditorShowMode { Default, MouseDown, MouseUp, Click, MouseDownFocused }
-    public enum DefaultBoolean { Default, True, False }
 
     public class AppearanceOptions
     {
         public bool UseFont { get; set; }
         public bool UseForeColor { get; set; }
-        public bool UseBackColor { get; set; }
     }
 
     public class AppearanceObject
     {
         public Color ForeColor { get; set; }
-        public Color BackColor { get; set; }
         public Font Font { get; set; }
         public AppearanceOptions Options { get; } = new();
     }
@@ -32,11 +29,6 @@ namespace DevExpress.Utils
     public class KeyShortcut(Keys key)
     {
         public Keys Key { get; } = key;
-    }
-
-    public class FormatInfo(DataGridViewCellStyle style)
-    {
-        public string FormatString { get => style.Format; set => style.Format = value; }
     }
 }
 

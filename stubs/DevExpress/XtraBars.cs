@@ -25,7 +25,6 @@ public class BarItem : Component
     internal readonly List<BarItemLink> Links = [];
     private string caption;
     private int imageIndex = -1;
-    private Image glyph;
     private bool enabled = true;
     private BarItemVisibility visibility;
 
@@ -33,12 +32,9 @@ public class BarItem : Component
 
     public string Caption { get => this.caption; set { this.caption = value; this.Refresh(); } }
     public int ImageIndex { get => this.imageIndex; set { this.imageIndex = value; this.Refresh(); } }
-    public Image Glyph { get => this.glyph; set { this.glyph = value; this.Refresh(); } }
     public bool Enabled { get => this.enabled; set { this.enabled = value; this.Refresh(); } }
     public BarItemVisibility Visibility { get => this.visibility; set { this.visibility = value; this.Refresh(); } }
-    public string Hint { get; set; }
     public string Name { get; set; }
-    public object Tag { get; set; }
 
     public void PerformClick() => this.OnItemClick(null);
 
@@ -104,8 +100,6 @@ public class BarItemLink
     public string Caption => this.Item.Caption;
     public bool Visible { get => this.visible; set { this.visible = value; this.Refresh(); } }
 
-    public bool BeginGroup { get; set; }
-
     internal ToolStripItem ToolStripItem { get; private set; }
 
     internal void Create()
@@ -129,10 +123,6 @@ public class BarItemLink
         t.Enabled = this.Item.Enabled;
         t.Visible = this.visible && this.Item.Visibility is BarItemVisibility.Always or BarItemVisibility.OnlyInRuntime;
         t.ImageIndex = this.Item.ImageIndex;
-        if (this.Item.Glyph != null)
-        {
-            t.Image = this.Item.Glyph;
-        }
     }
 }
 
@@ -170,8 +160,6 @@ public class Bar : ToolStrip
     public BarItemLink AddItem(BarItem item) => this.ItemLinks.Insert(null, item);
 
     public BarItemLink InsertItem(BarItemLink before, BarItem item) => this.ItemLinks.Insert(before, item);
-
-    public void RemoveLink(BarItemLink link) => this.ItemLinks.Remove(link);
 
     public void ClearLinks() => this.ItemLinks.Clear();
 }

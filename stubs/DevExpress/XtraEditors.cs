@@ -1,6 +1,7 @@
 // Stand-in for DevExpress XtraEditors (TextEdit, CheckEdit, XtraMessageBox, ...): not served by any registry; over WinForms.
 using System;
 using System.ComponentModel;
+using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Utils;
@@ -28,7 +29,11 @@ public class TextEdit : TextBox
     private object editValue;
     private bool pushing;
 
-    public TextEdit() => this.Properties.Changed = this.Properties.Buttons.Changed = this.ApplyProperties;
+    public TextEdit()
+    {
+        this.Properties.Changed = this.Properties.Buttons.Changed = this.ApplyProperties;
+        this.DataBindings.CollectionChanged += BoundTable.ClearWhenCleared;
+    }
 
     public event EventHandler EditValueChanged;
 
@@ -81,6 +86,18 @@ public class TextEdit : TextBox
         {
             this.editValue = value;
             this.EditValueChanged?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}
+
+// 绑定的表被清空（没有当前行）时，编辑器显示为空
+internal static class BoundTable
+{
+    internal static void ClearWhenCleared(object sender, CollectionChangeEventArgs e)
+    {
+        if (e.Element is Binding { DataSource: DataTable table } binding)
+        {
+            table.TableCleared += (s, a) => binding.Control.GetType().GetProperty(binding.PropertyName).SetValue(binding.Control, null);
         }
     }
 }
@@ -139,7 +156,11 @@ public class CheckEdit : CheckBox
 {
     private bool pushing;
 
-    public CheckEdit() => this.Properties.Changed = () => (this.AutoCheck, this.Text) = (!this.Properties.ReadOnly, this.Properties.Caption);
+    public CheckEdit()
+    {
+        this.Properties.Changed = () => (this.AutoCheck, this.Text) = (!this.Properties.ReadOnly, this.Properties.Caption);
+        this.DataBindings.CollectionChanged += BoundTable.ClearWhenCleared;
+    }
 
     public event EventHandler EditValueChanged;
 

@@ -14,9 +14,8 @@ namespace DevExpress.XtraGrid.Views.Grid;
 
 public delegate void InitNewRowEventHandler(object sender, InitNewRowEventArgs e);
 
-public class InitNewRowEventArgs(int rowHandle) : EventArgs
+public class InitNewRowEventArgs : EventArgs
 {
-    public int RowHandle { get; } = rowHandle;
 }
 
 public class GridOptionsBehavior(GridView view)
@@ -32,7 +31,6 @@ public class GridOptionsView
     public bool ShowGroupPanel { get; set; } = true;
     public bool ColumnAutoWidth { get; set; } = true;
     public bool ShowFooter { get; set; }
-    public bool ShowIndicator { get; set; } = true;
     public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
 }
 
@@ -46,11 +44,6 @@ public class GridOptionsCustomization
     public bool AllowFilter { get; set; } = true;
     public bool AllowGroup { get; set; } = true;
     public bool AllowSort { get; set; } = true;
-}
-
-public class GridOptionsSelection
-{
-    public bool MultiSelect { get; set; }
 }
 
 public class GridView : BaseView
@@ -73,7 +66,6 @@ public class GridView : BaseView
     public GridOptionsView OptionsView { get; } = new();
     public GridOptionsMenu OptionsMenu { get; } = new();
     public GridOptionsCustomization OptionsCustomization { get; } = new();
-    public GridOptionsSelection OptionsSelection { get; } = new();
     public int IndicatorWidth { get; set; }
     public int RowCount => this.Grid?.Source.Count ?? 0;
     private GridControl Grid => this.GridControl;
@@ -115,10 +107,6 @@ public class GridView : BaseView
 
     public object GetFocusedRowCellValue(string fieldName) => this.GetRowCellValue(this.FocusedRowHandle, fieldName);
 
-    public void SetRowCellValue(int rowHandle, string fieldName, object value) => this.GetDataRow(rowHandle)[fieldName] = value ?? DBNull.Value;
-
-    public void SetFocusedRowCellValue(string fieldName, object value) => this.SetRowCellValue(this.FocusedRowHandle, fieldName, value);
-
     public int GetRowHandle(int dataSourceIndex) => Enumerable.Range(0, this.RowCount).Where(h => this.GetDataSourceRowIndex(h) == dataSourceIndex).DefaultIfEmpty(Invalid).First();
 
     public int GetDataSourceRowIndex(int rowHandle) => this.GetDataRow(rowHandle) is DataRow row ? row.Table.Rows.IndexOf(row) : Invalid;
@@ -129,16 +117,12 @@ public class GridView : BaseView
         this.UpdateCurrentRow();
         this.Table.Rows.Add();
         this.FocusedRowHandle = this.GetRowHandle(this.Table.Rows.Count - 1);
-        this.InitNewRow?.Invoke(this, new(this.FocusedRowHandle));
+        this.InitNewRow?.Invoke(this, new());
     }
 
     public void DeleteRow(int rowHandle) => this.GetDataRow(rowHandle)?.Delete();
 
     public void PostEditor() => this.Grid?.EndEdit();
-
-    public void CloseEditor() => this.PostEditor();
-
-    public void ShowEditor() => this.Grid?.BeginEdit(true);
 
     public void HideEditor() => this.Grid?.CancelEdit();
 
@@ -208,9 +192,8 @@ public class GridView : BaseView
         int handle = this.FocusedRowHandle;
         if (handle != this.shownHandle || this.GetDataRow(handle) != this.shownRow)
         {
-            FocusedRowChangedEventArgs args = new(this.shownHandle, handle);
             (this.shownHandle, this.shownRow) = (handle, this.GetDataRow(handle));
-            this.FocusedRowChanged?.Invoke(this, args);
+            this.FocusedRowChanged?.Invoke(this, new());
         }
     }
 }

@@ -7,7 +7,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Data;
-using DevExpress.Utils;
 using DevExpress.XtraGrid.Views.Base;
 
 namespace DevExpress.XtraGrid
@@ -39,7 +38,9 @@ namespace DevExpress.XtraGrid
                 {
                     return;
                 }
+                string filter = (value as DataView)?.RowFilter;
                 this.Source.DataSource = (this.dataSource = value) is DataTable table ? new DataView(table) : value;
+                this.Source.Filter = filter;
                 this.BindingContext ??= new();
                 this.AutoGenerateColumns = false;
                 base.DataSource = null;
@@ -64,10 +65,8 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
 
-    public class FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle) : EventArgs
+    public class FocusedRowChangedEventArgs : EventArgs
     {
-        public int PrevFocusedRowHandle { get; } = prevFocusedRowHandle;
-        public int FocusedRowHandle { get; } = focusedRowHandle;
     }
 
     public abstract class BaseView : Component, ISupportInitialize
@@ -111,7 +110,6 @@ namespace DevExpress.XtraGrid.Columns
 
         public bool AllowEdit { get => this.allowEdit; set { this.allowEdit = value; this.Apply(); } }
         public bool ReadOnly { get => this.readOnly; set { this.readOnly = value; this.Apply(); } }
-        public bool AllowFocus { get; set; } = true;
 
         internal void Apply()
         {
@@ -122,19 +120,9 @@ namespace DevExpress.XtraGrid.Columns
         }
     }
 
-    public class GridColumnSummaryItem(DataGridViewColumn column)
+    public class GridColumnSummaryItem
     {
         public SummaryItemType SummaryType { get; set; } = SummaryItemType.None;
-        public string DisplayFormat { get; set; }
-
-        public object SummaryValue
-        {
-            get
-            {
-                List<object> values = column.DataGridView.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[column.Index].Value).Where(v => v is not (null or DBNull)).ToList();
-                return this.SummaryType switch { SummaryItemType.Sum => values.Sum(Convert.ToDecimal), SummaryItemType.Count => values.Count, _ => null };
-            }
-        }
     }
 
     public class GridColumn(DataGridViewColumn column)
@@ -145,8 +133,7 @@ namespace DevExpress.XtraGrid.Columns
         public int Width { get => this.Column.Width; set => this.Column.Width = value; }
         public string Name { get => this.Column.Name; set => this.Column.Name = value; }
         public OptionsColumn OptionsColumn { get; } = new(column);
-        public GridColumnSummaryItem SummaryItem { get; } = new(column);
-        public FormatInfo DisplayFormat { get; } = new(column.DefaultCellStyle);
+        public GridColumnSummaryItem SummaryItem { get; } = new();
         internal DataGridViewColumn Column { get; } = column;
 
         public int VisibleIndex

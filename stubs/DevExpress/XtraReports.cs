@@ -19,18 +19,11 @@ namespace DevExpress.XtraReports.UI
 
         public object DataSource { get; set; }
 
-        public string DataMember { get; set; }
-
         public void LoadLayout(string fileName)
         {
             if (!File.Exists(fileName))
                 throw new FileNotFoundException("报表格式文件不存在: " + fileName, fileName);
             this.layoutFile = fileName;
-        }
-
-        public void ShowPreview()
-        {
-            this.CreatePreview().Show();
         }
 
         public void ShowPreviewDialog()

@@ -16,10 +16,8 @@ public class XtraTabPageCollection(TabControl owner) : TabControl.TabPageCollect
 
 public delegate void TabPageChangedEventHandler(object sender, TabPageChangedEventArgs e);
 
-public class TabPageChangedEventArgs(XtraTabPage prevPage, XtraTabPage page) : EventArgs
+public class TabPageChangedEventArgs : EventArgs
 {
-    public XtraTabPage PrevPage { get; } = prevPage;
-    public XtraTabPage Page { get; } = page;
 }
 
 public class XtraTabControl : TabControl, ISupportInitialize
@@ -30,7 +28,18 @@ public class XtraTabControl : TabControl, ISupportInitialize
 
     public new XtraTabPageCollection TabPages => new(this);
     public XtraTabPage SelectedTabPage { get => this.SelectedTab as XtraTabPage; set => this.SelectedTab = value; }
-    public int SelectedTabPageIndex { get => this.SelectedIndex; set => this.SelectedIndex = value; }
+    public int SelectedTabPageIndex
+    {
+        get => this.SelectedIndex;
+        set
+        {
+            this.SelectedIndex = value;
+            if (this.SelectedTabPage != this.shownPage)
+            {
+                this.OnSelectedIndexChanged(EventArgs.Empty);
+            }
+        }
+    }
 
     public void BeginInit()
     {
@@ -43,8 +52,7 @@ public class XtraTabControl : TabControl, ISupportInitialize
     protected override void OnSelectedIndexChanged(EventArgs e)
     {
         base.OnSelectedIndexChanged(e);
-        TabPageChangedEventArgs args = new(this.shownPage, this.SelectedTabPage);
         this.shownPage = this.SelectedTabPage;
-        this.SelectedPageChanged?.Invoke(this, args);
+        this.SelectedPageChanged?.Invoke(this, new());
     }
 }

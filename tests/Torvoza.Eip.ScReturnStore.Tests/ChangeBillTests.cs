@@ -1,4 +1,3 @@
-using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -25,8 +24,10 @@ public class ChangeBillTests : FormTest
         string id = NewBill(this.form, "S001", "L0001", "L0004");
         Click(this.form, ToolbarItems.Modify);
         Get<TextEdit>(this.form, "txtManual_ID").Text = "M9";
+        Scan(this.form, "L0001");
         Scan(this.form, "L0002");
         Click(this.form, ToolbarItems.Save);
+        Assert.Equal("标签 L0001 已在本单中！", Messages.Single());
         DataRow main = Table("ScReturnStore").Rows[0];
         Assert.Equal(new object[] { id, "M9", "admin" }, new[] { main["ReturnID"], main["Manual_ID"], main["Modifier"] });
         Assert.Equal(2, Table("ScReturnStoreGoods", "Goods_No = 'G001'").Rows[0]["Quantity"]);
@@ -86,6 +87,7 @@ public class ChangeBillTests : FormTest
         LabelViewer viewer = Get<LabelViewer>(this.form, "labelViewer1");
         Get<XtraTabControl>(this.form, "xtraTabControl2").SelectedTabPageIndex = 1;
         Assert.Equal(2, viewer.DataSource.Rows.Count);
+        Assert.Equal("吊牌价", viewer.gridView1.Columns["DpPrice"].Caption);
         Click(this.form, ToolbarItems.Modify);
         viewer.gridView1.FocusedRowHandle = 0;
         Key(viewer.gridView1.GridControl, Keys.Delete);
@@ -104,13 +106,17 @@ public class ChangeBillTests : FormTest
             Assert.Equal(1, Get<XtraTabControl>(shell, "xtraTabControl1").SelectedTabPageIndex);
             Assert.Equal(id, Get<TextEdit>(shell, "txtReturnID").Text);
             Assert.Equal("S001", Get<SelectControl>(shell, "bteSupply_No").Value);
+            Assert.Equal(new[] { "S", "M", "L", "XL" }, Get<DevGridView>(shell, "gvSizeDetail").Columns.Where(c => c.Visible && c.FieldName.StartsWith("S")).Select(c => c.Caption));
+            Click(shell, ToolbarItems.New);
+            Type(Get<SelectControl>(shell, "bteSupply_No"), "S002");
+            Assert.Equal("S002", Get<SelectControl>(shell, "bteSupply_No").Value);
         }
     }
 
     [Fact]
     public void QuantityDoubleClickShowsSizesReadOnly()
     {
-        NewBill(this.form, "S001", "L0001", "L0002");
+        NewBill(this.form, "S001", "L0001", "L0003", "L0004");
         string seen = null;
         Dialogs.Enqueue(f =>
         {
@@ -121,7 +127,7 @@ public class ChangeBillTests : FormTest
         DevGridView goods = Get<DevGridView>(this.form, "gvGoodsDetail");
         goods.FocusedColumn = goods.Columns["Quantity"];
         Call(goods.GridControl, typeof(DataGridView), "OnCellDoubleClick", new DataGridViewCellEventArgs(0, 0));
-        Assert.Equal("False M 1", seen);
+        Assert.Equal("False M 2", seen);
     }
 
     [Fact]

@@ -134,5 +134,8 @@ public class MakeBillTests : FormTest
         DevGridView sizes = Get<DevGridView>(this.form, "gvSizeDetail");
         Assert.Equal(new[] { "S", "M", "L", "XL" }, sizes.Columns.Where(c => c.Visible && c.FieldName.StartsWith("S")).Select(c => c.Caption));
         Assert.StartsWith("制单人: admin", Get<Bar>(this.form, "barStatus").ItemLinks[0].Caption);
+        Get<TextEdit>(filter, "txtSupply_No").Text = "S009";
+        Get<SimpleButton>(this.form, "btnQuery").PerformClick();
+        Assert.Equal("", Get<TextEdit>(this.form, "txtReturnID").Text);
     }
 }

@@ -25,12 +25,12 @@ public class PostPrintExportTests : FormTest
 
     private void ClickDropDown(ToolbarItems item, int index)
     {
-        Press(this.Menu(item).ItemLinks[index].Item);
+        Press(Menu(this.form, item).ItemLinks[index].Item);
     }
 
-    private PopupMenu Menu(ToolbarItems item)
+    private static PopupMenu Menu(FormScReturnStore form, ToolbarItems item)
     {
-        return (PopupMenu)((BarButtonItem)this.Item(item)).DropDownControl;
+        return (PopupMenu)((BarButtonItem)Get<ToolbarManager>(form, "_BarManager").GetBarItem(item)).DropDownControl;
     }
 
     private void QueryAndTickAll()
@@ -98,6 +98,9 @@ public class PostPrintExportTests : FormTest
         Assert.Equal(true, Table("ScReturnStore").Rows[0]["JiZhang"]);
         Click(this.form, ToolbarItems.Modify);
         Assert.Equal("单据已记账，不允许操作！", Messages.Last());
+        Click(this.form, ToolbarItems.Charge, "修改价格");
+        Assert.Equal("单据已记账，不允许操作！", Messages.Last());
+        Assert.False(this.Item(ToolbarItems.Save).Enabled);
     }
 
     [Fact]
@@ -121,15 +124,17 @@ public class PostPrintExportTests : FormTest
     public void CollectorFileIsMerged()
     {
         string file = Path.GetTempFileName();
-        File.WriteAllText(file, "L0001\nL0002,1\nL0004\n");
+        File.WriteAllText(file, "L0001\nL0002,1\nL0004\nL0001\n");
         Click(this.form, ToolbarItems.New);
         Type(Get<SelectControl>(this.form, "bteSupply_No"), "S001");
+        FileDialog(file);
+        Click(this.form, ToolbarItems.Barcode);
         FileDialog(file);
         Click(this.form, ToolbarItems.Barcode);
         DataTable goods = (DataTable)Get<DevGridControl>(this.form, "dgGoodsDetail").DataSource;
         Assert.Equal(new object[] { "G001", 2, 199m, 80.63m, "G002", 1, 259m, 110.33m }, goods.Select("Goods_No <> ''").SelectMany(r => new[] { r["Goods_No"], r["Quantity"], r["DpPrice"], r["UnitPrice"] }));
         Assert.Equal(3, Get<LabelViewer>(this.form, "labelViewer1").DataSource.Rows.Count);
-        Assert.Single(Table("OperateLog", "Operate = '数据采集'").Rows);
+        Assert.Equal(2, Table("OperateLog", "Operate = '数据采集'").Rows.Count);
     }
 
     [Fact]
@@ -157,18 +162,23 @@ public class PostPrintExportTests : FormTest
     public void LabelExportWritesTheLabels()
     {
         NewBill(this.form, "S001", "L0001", "L0002");
-        string text = Export(() => this.ClickDropDown(ToolbarItems.Export, 2));
-        Assert.Equal(3, text.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).Length);
-        Assert.Contains("L0002", text);
+        using (FormScReturnStore shell = Start())
+        {
+            Get<SimpleButton>(shell, "btnQuery").PerformClick();
+            string text = Export(() => Press(Menu(shell, ToolbarItems.Export).ItemLinks[2].Item));
+            Assert.Equal(3, text.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).Length);
+            Assert.Contains("L0002,G001,01,,3,维修返厂", text);
+            Assert.EndsWith(",1,199\r\n", text);
+        }
     }
 
     [Fact]
     public void PrintPreviewShowsTheBillAndCountsIt()
     {
-        // The form reads its layout beside the program, which here is the test host.
-        string folder = Path.Combine(Application.StartupPath, "PrintSchema", "ReportSchema");
-        Directory.CreateDirectory(folder);
-        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrintSchema", "ReportSchema", "ScReturnStore.repx"), Path.Combine(folder, "ScReturnStore.repx"), true);
+        // 打印 before any bill: the shell shows the handler's error and goes on.
+        Exception error = Record.Exception(() => this.ClickDropDown(ToolbarItems.Print, 0));
+        Application.OnThreadException(error);
+        Assert.Equal(error.Message, Messages.Single());
         NewBill(this.form, "S001", "L0001");
         Form shown = null;
         Dialogs.Enqueue(f =>
@@ -185,7 +195,7 @@ public class PostPrintExportTests : FormTest
     public void PrintManageListsLayoutsInNormalState()
     {
         NewBill(this.form, "S001", "L0001");
-        Assert.False(this.Menu(ToolbarItems.Print).ItemLinks[1].Item.Enabled);
+        Assert.False(Menu(this.form, ToolbarItems.Print).ItemLinks[1].Item.Enabled);
         this.QueryAndTickAll();
         string layouts = null;
         Dialogs.Enqueue(f =>
@@ -195,7 +205,7 @@ public class PostPrintExportTests : FormTest
         });
         this.ClickDropDown(ToolbarItems.Print, 1);
         Assert.Equal("ScReturnStore.repx", layouts);
-        Assert.Equal(2, this.Menu(ToolbarItems.Print).ItemLinks.Count);
+        Assert.Equal(2, Menu(this.form, ToolbarItems.Print).ItemLinks.Count);
     }
 
     [Fact]

@@ -28,6 +28,10 @@ public static class Ui
         string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
         File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Torvoza.xml"), file);
         RegentServer.DataFile = file;
+        // The form reads its print layouts beside the program, which here is the test host.
+        string folder = Path.Combine(Application.StartupPath, "PrintSchema", "ReportSchema");
+        Directory.CreateDirectory(folder);
+        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrintSchema", "ReportSchema", "ScReturnStore.repx"), Path.Combine(folder, "ScReturnStore.repx"), true);
         return Start(args);
     }
 

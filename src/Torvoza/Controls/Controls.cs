@@ -162,10 +162,14 @@ public class SelectControl : ButtonEdit
         this.CurrentRow = row;
         this.Display = ConvertService.ConvertToString(row[this.DisplayMember]);
         this.Value = ConvertService.ConvertToString(row[this.ValueMember]);
+        // 两个绑定同在一次行编辑中写回
+        DataRowView current = this.DataBindings.Count > 0 ? this.DataBindings[0].BindingManagerBase.Current as DataRowView : null;
+        current?.Row.BeginEdit();
         foreach (Binding binding in this.DataBindings)
         {
             binding.WriteValue();
         }
+        current?.Row.EndEdit();
     }
 }
 

@@ -145,8 +145,13 @@ public class ToolbarManager
         }
     }
 
+    // 只在单据已进入修改时
     public void SetBarItemStatusChargeModify()
     {
+        if (((FormBill)this._Bar.FindForm()).CurrentEditStatus == FormBill.EditStatus.Normal)
+        {
+            return;
+        }
         foreach (KeyValuePair<ToolbarItems, BarItem> pair in this._Items)
         {
             pair.Value.Enabled = pair.Key == ToolbarItems.Save || pair.Key == ToolbarItems.Cancel;

@@ -53,11 +53,11 @@ public class BusinessCommon
         return message.Split('\n')[0].Trim();
     }
 
-    // 单据不存在、已记账或已审核时提示并返回 false（记账修改时不检查）
+    // 单据不存在、已记账或已审核时提示并返回 false（记账修改时不检查审核）
     public static bool BillCheckIsPosed(string table, string idField, string id, bool isJzModify)
     {
         DataTable data = new RegentServer().Select(table, idField + " = " + Quote(id));
-        string message = data.Rows.Count == 0 ? "单据不存在！" : isJzModify ? "" : true.Equals(data.Rows[0]["JiZhang"]) ? "单据已记账，不允许操作！" : true.Equals(data.Rows[0]["Posted"]) ? "单据已审核，不允许操作！" : "";
+        string message = data.Rows.Count == 0 ? "单据不存在！" : true.Equals(data.Rows[0]["JiZhang"]) ? "单据已记账，不允许操作！" : !isJzModify && true.Equals(data.Rows[0]["Posted"]) ? "单据已审核，不允许操作！" : "";
         if (message != "")
         {
             ShowMessage(message, "");
@@ -133,9 +133,15 @@ public class BusinessCommon
         }
     }
 
-    // 尺码表只显示当前货品的行，S 列标题为其尺码
+    private static readonly HashSet<GridView> DetailViews = new HashSet<GridView>();
+
+    // 尺码表只显示当前货品的行，S 列标题为其尺码；尺码表换数据源后再显示一次
     public static void BillShowDetail(GridView goodsView, GridView sizeView, string goodsIDField)
     {
+        if (DetailViews.Add(sizeView))
+        {
+            sizeView.GridControl.DataSourceChanged += (s, e) => BillShowDetail(goodsView, sizeView, goodsIDField);
+        }
         DataRow row = goodsView.GetFocusedDataRow();
         sizeView.ActiveFilterString = goodsIDField + " = " + Quote(row == null ? "" : row[goodsIDField]);
         DataTable sizes = new RegentServer().Select("Sizes", "Size_Class = " + Quote(row == null ? "" : row["Size_Class"]));

@@ -40,7 +40,6 @@ public class LabelViewer : XtraUserControl
         get { return this._Grid.DataSource as DataTable; }
         set
         {
-            this._Grid.DataSource = value;
             this.IsInit = value != null;
             if (value != null)
             {
@@ -49,13 +48,18 @@ public class LabelViewer : XtraUserControl
                     if (!value.Columns.Contains(pair.Key))
                     {
                         value.Columns.Add(pair.Key, typeof(decimal));
+                        foreach (DataRow row in value.Rows)
+                        {
+                            row[pair.Key] = BarcodeScan.GetLabelData(ConvertService.ConvertToString(row["Barcode"]), 1).Rows[0][pair.Key];
+                        }
                     }
                 }
-                LanguageManager.GridViewSetCaption(this.gridView1, "", new Dictionary<string, string>(this.AppendFieldList ?? new Dictionary<string, string>())
-                {
-                    { "Barcode", "标签条码" }, { "Goods_No", "货号" }, { "Goods_Name", "货品名称" }, { "ColorID", "颜色编号" }, { "Color", "颜色" }, { "Long", "内长" }, { "Size", "尺码" }, { "Status", "状态" }
-                }, true);
             }
+            this._Grid.DataSource = value;
+            LanguageManager.GridViewSetCaption(this.gridView1, "", new Dictionary<string, string>(this.AppendFieldList ?? new Dictionary<string, string>())
+            {
+                { "Barcode", "标签条码" }, { "Goods_No", "货号" }, { "Goods_Name", "货品名称" }, { "ColorID", "颜色编号" }, { "Color", "颜色" }, { "Long", "内长" }, { "Size", "尺码" }, { "Status", "状态" }
+            }, true);
         }
     }
 
@@ -74,6 +78,7 @@ public class LabelViewer : XtraUserControl
 
     private DataRow FindLabel(string barcode)
     {
+        this.LoadData();
         return this.DataSource == null ? null : this.DataSource.Select("Barcode = '" + barcode.Replace("'", "''") + "'").FirstOrDefault();
     }
 
@@ -103,9 +108,19 @@ public class LabelViewer : XtraUserControl
         }
     }
 
+    // 逐个并入采集的标签；已在单中（或数量为负而不在单中）的标签，其数量从货品及尺码中减回
     public void MergeDataSource(DataSet ds, DataTable goods, DataTable sizes, string goodsIDField)
     {
-        this.MergeDataSource(ds.Tables["GoodsLabel"]);
+        foreach (DataRow label in ds.Tables["GoodsLabel"].Rows)
+        {
+            DataTable one = label.Table.Clone();
+            one.ImportRow(label);
+            if ((this.FindLabel(ConvertService.ConvertToString(label["Barcode"])) != null) == ConvertService.ConvertToInt(label["Quantity"]) > 0)
+            {
+                BusinessControlComm.SubtractLabelQuantity(label, goods, sizes, goodsIDField);
+            }
+            this.MergeDataSource(one);
+        }
     }
 
     // 把该货品的标签关联到货品明细行
@@ -217,6 +232,13 @@ public class BusinessControlComm
         {
             return;
         }
+        SubtractLabelQuantity(label, goods, sizes, goodsIDField);
+        viewer.DataSource.Rows.Remove(label);
+        e.Handled = true;
+    }
+
+    internal static void SubtractLabelQuantity(DataRow label, DataTable goods, DataTable sizes, string goodsIDField)
+    {
         int quantity = ConvertService.ConvertToInt(label["Quantity"]);
         DataRow goodsRow = goods.Select("Goods_No = '" + label["Goods_No"] + "'").FirstOrDefault();
         if (goodsRow != null)
@@ -230,8 +252,6 @@ public class BusinessControlComm
                 sizeRow["Quantity"] = ConvertService.ConvertToInt(sizeRow["Quantity"]) - quantity;
             }
         }
-        viewer.DataSource.Rows.Remove(label);
-        e.Handled = true;
     }
 
     public bool OpenSizeDetailForm(GridView goodsView, GridView sizeView, DataTable sizes, FormBill.EditStatus status, string goodsIDField)

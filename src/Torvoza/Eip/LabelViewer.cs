@@ -113,13 +113,11 @@ public class LabelViewer : XtraUserControl
     {
         foreach (DataRow label in ds.Tables["GoodsLabel"].Rows)
         {
-            DataTable one = label.Table.Clone();
-            one.ImportRow(label);
             if ((this.FindLabel(ConvertService.ConvertToString(label["Barcode"])) != null) == ConvertService.ConvertToInt(label["Quantity"]) > 0)
             {
                 BusinessControlComm.SubtractLabelQuantity(label, goods, sizes, goodsIDField);
             }
-            this.MergeDataSource(one);
+            this.MergeDataSource(new[] { label }.CopyToDataTable());
         }
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -31,7 +32,10 @@ public class MakeBillTests : FormTest
         Click(this.form, ToolbarItems.New);
         Assert.Equal("新增状态", Get<TextEdit>(this.form, "txtReturnID").Text);
         Assert.Equal(DateTime.Today, Get<DateEdit>(this.form, "deReturn_Date").DateTime);
-        Type(Get<SelectControl>(this.form, "bteSupply_No"), "S001");
+        // Enter reaches the picker's grid as a key message does
+        Dialogs.Enqueue(f => typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f.Controls[0], new object[] { Message.Create(f.Controls[0].Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero) }));
+        Key(Get<SelectControl>(this.form, "bteSupply_No"), Keys.F4);
+        Assert.Equal("S001", Get<SelectControl>(this.form, "bteSupply_No").Value);
         Scan(this.form, "L0001");
         Scan(this.form, "L0002");
         Scan(this.form, "L0004");

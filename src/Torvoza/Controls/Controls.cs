@@ -144,11 +144,12 @@ public class SelectControl : ButtonEdit
         {
             return;
         }
-        using (Form picker = new Form { Text = "选择", Size = new Size(420, 320), StartPosition = FormStartPosition.CenterParent })
+        using (Form picker = new Form { Text = "选择", Size = new Size(420, 320), StartPosition = FormStartPosition.CenterParent, KeyPreview = true })
         {
             DataGridView grid = new DataGridView { Dock = DockStyle.Fill, DataSource = this.DataSource, ReadOnly = true, AllowUserToAddRows = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect };
             grid.CellDoubleClick += (s, e) => picker.DialogResult = DialogResult.OK;
-            grid.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) picker.DialogResult = DialogResult.OK; };
+            // 窗体先接 Enter 并标为已处理，表格不再移到下一行
+            picker.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) { e.Handled = true; picker.DialogResult = DialogResult.OK; } };
             picker.Controls.Add(grid);
             if (picker.ShowDialog(this.FindForm()) == DialogResult.OK && grid.CurrentRow != null)
             {

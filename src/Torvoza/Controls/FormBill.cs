@@ -154,7 +154,7 @@ public class ToolbarManager
         }
         foreach (KeyValuePair<ToolbarItems, BarItem> pair in this._Items)
         {
-            pair.Value.Enabled = pair.Key == ToolbarItems.Save || pair.Key == ToolbarItems.Cancel;
+            pair.Value.Enabled = (pair.Key == ToolbarItems.Save || pair.Key == ToolbarItems.Cancel) && !this._Denied.Contains(pair.Key);
         }
     }
 

@@ -21,6 +21,7 @@ public static class Ui
 {
     public static readonly List<string> Messages = new List<string>();
     private static readonly Queue<string> Answers = new Queue<string>();
+    [ThreadStatic]
     private static System.Windows.Forms.Timer timer;
 
     public static FormScReturnStore Open(params string[] args)
@@ -54,12 +55,23 @@ public static class Ui
 
     // Answers the open message box with the queued button text, else its first button; other dialogs by the given action.
     public static readonly Queue<Action<Form>> Dialogs = new Queue<Action<Form>>();
-    private static readonly HashSet<Form> Handled = new HashSet<Form>();
+    // A dialog is answered a tick after it shows; one left open 5 s later is closed, so its test fails and does not hang.
+    private static readonly Dictionary<Form, int> Ticks = new Dictionary<Form, int>();
 
     private static void AnswerDialogs()
     {
-        foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && Handled.Add(f)).ToList())
+        foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
         {
+            Ticks.TryGetValue(dialog, out int ticks);
+            Ticks[dialog] = ++ticks;
+            if (ticks == 100)
+            {
+                dialog.Close();
+            }
+            if (ticks != 2)
+            {
+                continue;
+            }
             XtraMessageBoxForm box = dialog as XtraMessageBoxForm;
             if (box == null)
             {

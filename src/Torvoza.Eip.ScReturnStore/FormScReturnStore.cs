@@ -252,12 +252,12 @@ namespace Torvoza.Eip
         /// </summary>
         private void ToolbarCharge_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            DialogResult resulr = DialogResult.Cancel;
+            DialogResult result = DialogResult.Cancel;
             DevExpress.Utils.Localization.XtraLocalizer<DevExpress.XtraEditors.Controls.StringId> activeLocalizer =
                 DevExpress.XtraEditors.Controls.Localizer.Active;
             try
             {
-                resulr = ChargeMessageBoxForm.Show(this, this.Text,
+                result = ChargeMessageBoxForm.Show(this, this.Text,
                     LanguageManager.GetLanguage(this.LanguageModuleID, "", "请选择修改价格, 或进行记账 !" + Environment.NewLine + "(注意: 记账后不允许再修改单据)"),
                     "jzScReturnStore");
             }
@@ -267,7 +267,7 @@ namespace Torvoza.Eip
             }
 
             //记帐
-            if (resulr == DialogResult.No)
+            if (result == DialogResult.No)
             {
                 GenericCommon.WriteTextLog("记账");
                 ScReturnStore.JiZhang(this.txtReturnID.Text, GlobalObject.UserID);
@@ -278,7 +278,7 @@ namespace Torvoza.Eip
 
             }
             ///修改价格
-            else if (resulr == DialogResult.Yes)
+            else if (result == DialogResult.Yes)
             {
                 _IsJzModify = true;
                 _IsJiZhang = true;

@@ -375,16 +375,6 @@ namespace Torvoza.Eip
 
         private void RecalPrice(DataTable dtCalGoods)
         {
-            DataTable dtProduct = null;
-            if (dtProduct == null)
-            {
-                dtProduct = Utility.ConvertBillGoodsTableParamater(this._DsMain.Tables[GOODDETAILTABLE]);
-            }
-            else
-            {
-                dtProduct = Utility.ConvertBillGoodsTableParamater(dtCalGoods);
-            }
-
             foreach (DataRow row in this._DsMain.Tables[GOODDETAILTABLE].Rows)
             {
                 if (row.RowState == DataRowState.Deleted)
@@ -849,7 +839,6 @@ namespace Torvoza.Eip
 
             if (result)
             {
-                string goodsno = ConvertService.ConvertToString(this.gvGoodsDetail.GetFocusedRowCellValue("Goods_No"));
                 if (this.goodsIntegrateInputer1.barcodeScan1.IsLableScanMode())
                 {
                     this.labelViewer1.AddRowsFromGoodsDetail(this.gvGoodsDetail.GetFocusedDataRow()
@@ -862,7 +851,6 @@ namespace Torvoza.Eip
 
         private void businessControlComm_OpenSizeDetailFormEvent(object sender, CommonCustomerEventArgs e)
         {
-            string goodsno = ConvertService.ConvertToString(this.gvGoodsDetail.GetFocusedRowCellValue("Goods_No"));
             if ((this.labelViewer1 != null && this.labelViewer1.IsHaveLabelRow()) 
                 || this.goodsIntegrateInputer1.barcodeScan1.OnlyLabelScan || this._IsJzModify)
             {
@@ -1084,7 +1072,6 @@ namespace Torvoza.Eip
         private void SetPrice(DataRow currentRow, string goodsNo, decimal priceInput, decimal discountInput)
         {
             decimal price = 0;
-            decimal DpPrice = ConvertService.ConvertToDecimal(currentRow["DpPrice"]);
            
             DataTable dtTempPlan = null;
             if (priceInput != decimal.MinusOne)

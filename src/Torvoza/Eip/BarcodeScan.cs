@@ -15,14 +15,6 @@ public static class EipConstant
     public const string GoodsLabelStatus_ScBackFactory = "维修返厂";
 }
 
-public static class Utility
-{
-    public static DataTable ConvertBillGoodsTableParamater(DataTable goods)
-    {
-        return new DataView(goods, "", "", DataViewRowState.CurrentRows).ToTable(true, "Goods_No");
-    }
-}
-
 public class GoodsIntegrateInputer : XtraUserControl
 {
     public BarcodeScan barcodeScan1 = new BarcodeScan { Dock = DockStyle.Fill };

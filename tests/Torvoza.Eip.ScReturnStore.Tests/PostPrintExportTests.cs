@@ -30,7 +30,7 @@ public class PostPrintExportTests : FormTest
 
     private static PopupMenu Menu(FormScReturnStore form, ToolbarItems item)
     {
-        return (PopupMenu)((BarButtonItem)Get<ToolbarManager>(form, "_BarManager").GetBarItem(item)).DropDownControl;
+        return ((BarButtonItem)Get<ToolbarManager>(form, "_BarManager").GetBarItem(item)).DropDownControl;
     }
 
     private void QueryAndTickAll()
@@ -56,7 +56,7 @@ public class PostPrintExportTests : FormTest
     [Fact]
     public void PostMarksTheBillOnce()
     {
-        string id = NewBill(this.form, "S001", "L0001");
+        NewBill(this.form, "S001", "L0001");
         Click(this.form, ToolbarItems.Post, "是");
         DataRow main = Table("ScReturnStore").Rows[0];
         Assert.Equal(new object[] { true, "admin" }, new[] { main["Posted"], main["Poster"] });

@@ -28,7 +28,7 @@ public static class ScReturnStore
         if (!isModify)
         {
             string prefix = "SR" + now.ToString("yyyyMMdd");
-            int last = server.Select("ScReturnStore", "ReturnID LIKE '" + prefix + "*'").Select().Select(r => int.Parse(r["ReturnID"].ToString().Substring(10))).DefaultIfEmpty().Max();
+            int last = server.Select("ScReturnStore", "ReturnID LIKE '" + prefix + "*'").Select().Select(r => int.Parse(r["ReturnID"].ToString().Substring(prefix.Length))).DefaultIfEmpty().Max();
             number = prefix + (last + 1).ToString("000");
             main["Operator"] = user;
             main["Operate_Date"] = now;

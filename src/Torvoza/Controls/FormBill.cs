@@ -100,7 +100,7 @@ public class ToolbarManager
         {
             this._Bar.AddItem(this.CreateItem(item));
         }
-        PopupMenu export = (PopupMenu)((BarButtonItem)this._Items[ToolbarItems.Export]).DropDownControl;
+        PopupMenu export = ((BarButtonItem)this._Items[ToolbarItems.Export]).DropDownControl;
         export.AddItem(new BarButtonItem { Caption = "横向导出" });
         export.AddItem(new BarButtonItem { Caption = "竖向导出" });
     }

@@ -372,7 +372,7 @@ public class BusinessCommon
 
     public static void InitButtonItemPrint(string moduleID, ToolbarManager manager, ItemClickEventHandler preview, ItemClickEventHandler printManage)
     {
-        PopupMenu popup = (PopupMenu)((BarButtonItem)manager.GetBarItem(ToolbarItems.Print)).DropDownControl;
+        PopupMenu popup = ((BarButtonItem)manager.GetBarItem(ToolbarItems.Print)).DropDownControl;
         popup.ClearLinks();
         BarButtonItem previewItem = new BarButtonItem { Caption = "打印预览" };
         previewItem.ItemClick += preview;
